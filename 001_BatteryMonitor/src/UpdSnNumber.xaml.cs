@@ -1,0 +1,48 @@
+using System;
+using System.Windows;
+using System.Windows.Controls;
+using System.IO;
+using System.Diagnostics;
+using System.Threading;
+
+namespace BatteryMonitor
+{
+    /// <summary>
+    /// UpdSnNumber.xaml 的交互逻辑
+    /// </summary>
+    public partial class UpdSnNumber : Window
+    {
+        public UpdSnNumber()
+        {
+            InitializeComponent();
+        }
+
+        private void OkButton_Click(object sender, RoutedEventArgs e)
+        {
+            if (this.passwordTxb.Password.Equals(this.confirmPasswordTxb.Password))
+            {
+                StudioCtrl.setAppSettingItem("SnLogin", this.passwordTxb.Password);
+                MessageBoxResult mbr = MessageBox.Show((string)Application.Current.Resources["UpdForm_SNResetSucess"],
+                    (string)Application.Current.Resources["UpdForm_Tips"],
+                    MessageBoxButton.YesNo,
+                    MessageBoxImage.Information);
+                if (mbr == MessageBoxResult.Yes)
+                {
+                    Application.Current.Shutdown();
+                    System.Threading.Thread.Sleep(2000);
+                    string sysDir = Directory.GetCurrentDirectory();
+                    Process.Start(sysDir + "/BatteryMonitor.exe");
+                }
+            }
+            else
+            {
+                MessageBox.Show((string)Application.Current.Resources["UpdForm_SNResetFail"]);
+            }
+        }
+
+        private void CancleBtn_Click(object sender, RoutedEventArgs e)
+        {
+            this.Close();
+        }
+    }
+}
