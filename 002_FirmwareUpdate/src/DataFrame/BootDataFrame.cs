@@ -221,9 +221,8 @@ namespace FirmwareUpdate.DataFrame
             {
                 sum += listTemp[i];
             }
-            // This reduces modulo 0xFFFF, not 0x10000 as the parser does. Sums of 0xFFFF or more
-            // therefore give a checksum that differs from what getFrameCRC computes.
-            sum %= 0xFFFF;
+            // Sum modulo 0x10000, as getFrameCRC does, then the two's complement cut to 16 bits.
+            sum %= 0x10000;
             sum = ~(sum) + 1;
             sum = sum & 0xFFFF;
             listTemp.Add((byte)((sum >> 8) & 0xFF));

@@ -1,6 +1,5 @@
 using FirmwareUpdate.Config;
 using FirmwareUpdate.DataFrame;
-using FirmwareUpdate.JsonEntity;
 using FirmwareUpdate.Utils;
 using Sunny.UI;
 using System;
