@@ -1,4 +1,5 @@
 using System;
+using FirmwareUpdate.DataFrame;
 using System.Collections.Generic;
 using System.IO.Ports;
 using System.Windows;

@@ -1,4 +1,5 @@
 using System;
+using FirmwareUpdate.DataFrame;
 using System.Configuration;
 using System.Drawing;
 using System.Windows;

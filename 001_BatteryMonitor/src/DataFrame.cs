@@ -1,4 +1,5 @@
 using System;
+using FirmwareUpdate.DataFrame;
 using System.Collections.Generic;
 using System.Linq;
 using System.Text;
@@ -87,7 +88,7 @@ namespace BatteryMonitor
                         INFO.Add((byte)(info.Value >> 24));
                         INFO.Add((byte)(info.Value >> 16));
                     }
-                    if (info.ByteNum == 2)
+                    if (info.ByteNum == 2 || info.ByteNum == 4)
                     {
                         INFO.Add((byte)(info.Value >> 8));
                     }

@@ -1,5 +1,6 @@
 using DevExpress.Xpf.Core;
 using System;
+using FirmwareUpdate.DataFrame;
 using System.Collections.Generic;
 using System.Linq;
 using System.Windows;

@@ -1,4 +1,5 @@
 using System;
+using FirmwareUpdate.DataFrame;
 using System.Windows;
 using DevExpress.Xpf.Bars;
 using System.ComponentModel;
