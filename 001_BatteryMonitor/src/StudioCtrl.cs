@@ -771,7 +771,7 @@ namespace BatteryMonitor
                     sec = duty / 1000;
                     duty -= (sec * 1000);
                 }
-                FreshDutyTimeSpan = new System.TimeSpan(0, 0, 1);
+                FreshDutyTimeSpan = new System.TimeSpan(0, 0, 0, sec, duty);
 
                 OnPropertyChanged(new PropertyChangedEventArgs("FreshDuty"));
 
