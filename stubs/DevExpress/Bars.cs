@@ -9,12 +9,6 @@ namespace DevExpress.Xpf.Bars
 {
     public class ItemClickEventArgs : EventArgs
     {
-        public ItemClickEventArgs(BarItem item)
-        {
-            Item = item;
-        }
-
-        public BarItem Item { get; private set; }
     }
 
     public delegate void ItemClickEventHandler(object sender, ItemClickEventArgs e);
@@ -35,7 +29,7 @@ namespace DevExpress.Xpf.Bars
         protected override void OnClick()
         {
             base.OnClick();
-            if (ItemClick != null) ItemClick(this, new ItemClickEventArgs(this));
+            if (ItemClick != null) ItemClick(this, new ItemClickEventArgs());
         }
     }
 
@@ -56,7 +50,7 @@ namespace DevExpress.Xpf.Bars
         {
             IsChecked = IsChecked != true;
             base.OnClick();
-            if (CheckedChanged != null) CheckedChanged(this, new ItemClickEventArgs(this));
+            if (CheckedChanged != null) CheckedChanged(this, new ItemClickEventArgs());
         }
     }
 }
