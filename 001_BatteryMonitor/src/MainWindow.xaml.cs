@@ -595,7 +595,7 @@ namespace BatteryMonitor
             foreach (XmlElement node in root.SelectNodes("parameter"))
             {
                 ParaIntVar para = intParaList.FirstOrDefault(p => p.VarName == node["Name"].InnerText);
-                if (para != null) para.VarValue = decimal.Parse(node["Value"].InnerText, CultureInfo.InvariantCulture);
+                if (para != null) para.VarValue = decimal.Parse(node["Value"].InnerText);
             }
             foreach (XmlElement node in root.SelectNodes("param_bit_group"))
             {
@@ -640,21 +640,23 @@ namespace BatteryMonitor
 
         /// <summary>
         /// TeleMeter, then TeleState, for the pack at this address; its record number is address - 1,
-        /// its bit in PacksScanFlag.
+        /// its bit in PacksScanFlag. The record row is added once both replies have been applied.
         /// </summary>
         private void Poll(int address)
         {
             studioCtrl.CurCommPackIndex = address;
             ParaInfo pack = new ParaInfo { ByteNum = 1, Value = address };
             DataFrame meter = new DataFrame(studioCtrl.RemoteProtocolVer, studioCtrl.ProtocolCmd.CID2_TeleMeter, address, pack);
+            bool metered = false;
             Send(meter, (reply, error) =>
             {
-                if (reply != null) ApplyMeter(reply, address - 1);
+                if (reply != null) { ApplyMeter(reply); metered = true; }
             });
             DataFrame state = new DataFrame(studioCtrl.RemoteProtocolVer, studioCtrl.ProtocolCmd.CID2_TeleState, address, pack);
             Send(state, (reply, error) =>
             {
                 if (reply != null) ApplyState(reply);
+                if (reply != null && metered) AddRecordRow(address - 1);
             });
         }
 
@@ -663,7 +665,7 @@ namespace BatteryMonitor
         /// NumFieldEnable) for the meters from MeterStart; "Cur" values are signed and "Tmpr"
         /// values are turned from CP_MeterTmprType into the meter's unit.
         /// </summary>
-        private void ApplyMeter(DataFrame reply, int packNum)
+        private void ApplyMeter(DataFrame reply)
         {
             int loc = 0;
             foreach (ProtoclMeterBlock block in meterBlocks)
@@ -681,7 +683,6 @@ namespace BatteryMonitor
                     dv.VarValue = value;
                 }
             }
-            AddRecordRow(packNum);
         }
 
         /// <summary>
