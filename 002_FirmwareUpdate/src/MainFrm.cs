@@ -27,8 +27,8 @@ namespace FirmwareUpdate
         {
             InitializeComponent();
             LanguageUtil.SetCH();
-            // Turns off the cross-thread check. This lets the UpdateProgramImpl callbacks and the
-            // port-list timer, whose callback runs on a thread-pool thread, set controls directly.
+            // Turns off the cross-thread check. This lets the UpdateProgramImpl callbacks, which run
+            // on the download thread, set controls directly.
             Control.CheckForIllegalCrossThreadCalls = false;
 
             //委托注册
@@ -255,6 +255,8 @@ namespace FirmwareUpdate
             RegistryKey rkComName = LM.OpenSubKey("HARDWARE");
             RegistryKey rkHardWareMap = rkComName.OpenSubKey("DEVICEMAP");
             RegistryKey rkSerialCommKey = rkHardWareMap.OpenSubKey("SERIALCOMM");
+            rkComName.Close();
+            rkHardWareMap.Close();
             // With no SERIALCOMM key the list is left as it was.
             if (rkSerialCommKey == null) return;
 
@@ -275,9 +277,16 @@ namespace FirmwareUpdate
                     // The port names are the data of the registry values, not the value names.
                     strArr.Add(rkSerialCommKey.GetValue(ValueRegist[i]).ToString());
                 }
-                PortCmb.DataSource = strArr; //绑定串口列表
+                // The timer runs on a thread-pool thread: the list is bound on the form's thread,
+                // and the chosen port stays chosen while it is listed.
+                BeginInvoke(new Action(() =>
+                {
+                    object selected = PortCmb.SelectedItem;
+                    PortCmb.DataSource = strArr; //绑定串口列表
+                    if (selected != null) PortCmb.SelectedItem = selected;
+                }));
             }
-
+            rkSerialCommKey.Close();
         }
 
 
@@ -573,7 +582,8 @@ namespace FirmwareUpdate
                 OpenSerialCom();
                 LogUtil.Info(Language.ConfigInfo + JsonConvert.SerializeObject(config));
                 UpdateProgramImpl.config = config;
-
+                // A port that did not open puts the form back in its closed state.
+                if (!serialPort1.IsOpen) okBtn_Click(sender, e);
             }
             else
             {
@@ -659,7 +669,9 @@ namespace FirmwareUpdate
 
         private void MainFrm_FormClosed(object sender, FormClosedEventArgs e)
         {
-            // The download is stopped before the port is closed and disposed.
+            // The port-list timer and the download are stopped before the port is closed and
+            // disposed.
+            if (checkSerialPortTimer != null) checkSerialPortTimer.Dispose();
             update.stopDownloadProgram();
             this.serialPort1.Close();
             this.serialPort1.Dispose();
@@ -689,13 +701,16 @@ namespace FirmwareUpdate
                             //串口热插拔，关闭监测并更新提示
                             try
                             {
-                                serialPort1.Open();//打开关闭后的串口,确定是否可恢复--恢复则继续；卸载则创建新串口线程
+                                // A port no longer listed has been removed; an open port that is
+                                // still listed is kept as it is.
+                                if (!QueryCommPort(serialPort1.PortName)) throw new System.IO.IOException(serialPort1.PortName + Language.PortNotExist);
+                                if (!serialPort1.IsOpen) serialPort1.Open();//打开关闭后的串口,确定是否可恢复--恢复则继续；卸载则创建新串口线程
                             }
                             catch (Exception)
                             {
-                                // Any failure of Open is treated as the port having been removed:
-                                // the port is closed, okBtn goes back to Open and the download
-                                // stops.
+                                // A removed port, or any failure of Open, is treated as the port
+                                // having been removed: the port is closed, okBtn goes back to Open
+                                // and the download stops.
                                 UIMessageBox.ShowError(Language.PortIsUninstall);
                                 serialPort1.Close();//关闭串口
                                 okBtn.Text = Language.Open;

@@ -17,9 +17,8 @@ namespace FirmwareUpdate
             Application.EnableVisualStyles();
             Application.SetCompatibleTextRenderingDefault(false);
 
-            // Only the first argument is read and is passed to MainFrm; starting with no arguments
-            // throws before any window opens.
-            Application.Run(new MainFrm(args[0]));
+            // Only the first argument, the language, is read; with none the form starts in Chinese.
+            Application.Run(args.Length > 0 ? new MainFrm(args[0]) : new MainFrm());
         }
     }
 }

@@ -13,10 +13,10 @@ namespace FirmwareUpdate.Tests
     public class FrameTests
     {
         [Fact]
-        public void ChosenFileGivesTheDataBytesOfEveryLineInOrder()
+        public void ChosenFileGivesTheDataBytesOfItsDataRecordsInOrder()
         {
             string path = Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".ehex");
-            File.WriteAllLines(path, new[] { ":0300000001A2FF5B", ":02000300807F7C" });
+            File.WriteAllLines(path, new[] { ":020000040800F2", ":0300000001A2FF5B", ":02000300807F7C", ":0400000508000131BD", ":00000001FF" });
             try
             {
                 Assert.Equal(new byte[] { 0x01, 0xA2, 0xFF, 0x80, 0x7F }, SourceDealUtil.getValidBytesDataFromFile(path));
@@ -25,13 +25,15 @@ namespace FirmwareUpdate.Tests
         }
 
         [Fact]
-        public void ResetFrameCarriesThePackAddressLengthCheckAndChecksum()
+        public void AppFramesCarryThePackAddressLengthCheckBigEndianInfoAndChecksum()
         {
             UpdateProgramImpl.config = new MainConfig { packIndex = 1 };
             var reset = (AppDataFrame)typeof(UpdateProgramImpl)
                 .GetMethod("ResetFrame", BindingFlags.NonPublic | BindingFlags.Instance)
                 .Invoke(new UpdateProgramImpl(), null);
             Assert.Equal("~26014645A006010600FC66\r", reset.ToTxdString());
+            var fourBytes = new AppDataFrame(0x26, 0x45, new ParaInfo { ByteNum = 4, Value = 0x12345678 }) { ADR = 1 };
+            Assert.Equal("~26014645800812345678FBF0\r", fourBytes.ToTxdString());
         }
 
         static byte[] Reply(params byte[] data)

@@ -17,13 +17,15 @@ namespace FirmwareUpdate.Tests
 {
     /// <summary>
     /// Two pseudo-terminal pairs listed as serial ports in the test's own Mono registry: the
-    /// boot-loader stand-in answers on the first, nothing answers on the second.
+    /// boot-loader stand-in answers on the first, nothing answers on the second. A third listed
+    /// port does not exist.
     /// </summary>
     public class SerialLines : IDisposable
     {
         public readonly string Dir = Path.Combine(Path.GetTempPath(), "fwtest-" + Guid.NewGuid().ToString("N"));
         public string BootPort { get { return Path.Combine(Dir, "boot-host"); } }
         public string SilentPort { get { return Path.Combine(Dir, "silent-host"); } }
+        public string MissingPort { get { return Path.Combine(Dir, "missing-host"); } }
         public string ImageFile { get { return Path.Combine(Dir, "image.bin"); } }
         readonly List<Process> helpers = new List<Process>();
 
@@ -37,14 +39,16 @@ namespace FirmwareUpdate.Tests
             for (int i = 0; i < 100 && !new[] { "boot-host", "boot-dev", "silent-host" }.All(n => File.Exists(Path.Combine(Dir, n))); i++)
                 Thread.Sleep(50);
             File.WriteAllText(Path.Combine(keyDir, "values.xml"), string.Format(
-                "<values>\n<value name=\"Serial0\" type=\"string\">{0}</value>\n<value name=\"Serial1\" type=\"string\">{1}</value>\n</values>\n",
-                BootPort, SilentPort));
+                "<values>\n<value name=\"Serial0\" type=\"string\">{0}</value>\n<value name=\"Serial1\" type=\"string\">{1}</value>\n<value name=\"Serial2\" type=\"string\">{2}</value>\n</values>\n",
+                BootPort, SilentPort, MissingPort));
             Start("mono", string.Format("\"{0}\" {1}/boot-dev {2}", Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "BootDevice.exe"), Dir, ImageFile));
         }
 
-        void Start(string file, string args)
+        public Process Start(string file, string args)
         {
-            helpers.Add(Process.Start(new ProcessStartInfo(file, args) { UseShellExecute = false }));
+            var process = Process.Start(new ProcessStartInfo(file, args) { UseShellExecute = false, WorkingDirectory = Dir });
+            helpers.Add(process);
+            return process;
         }
 
         public void Dispose()
@@ -125,9 +129,63 @@ namespace FirmwareUpdate.Tests
             Assert.Equal("19200", Field<ComboBox>(form, "baudrateCmb").SelectedItem);
             Assert.Equal("8", Field<ComboBox>(form, "dataBitCmb").SelectedItem);
             Assert.Equal("Pack1", Field<ComboBox>(form, "packCmb").Text);
-            Assert.Equal(new[] { lines.BootPort, lines.SilentPort }, Field<ComboBox>(form, "PortCmb").Items.Cast<string>().OrderBy(p => p));
+            Assert.Equal(new[] { lines.BootPort, lines.MissingPort, lines.SilentPort }, Field<ComboBox>(form, "PortCmb").Items.Cast<string>().OrderBy(p => p));
             Assert.False(Field<Button>(form, "browseBtn").Enabled);
             form.Hide();
+        }
+
+        [Fact]
+        public void ProgramStartsWithoutArguments()
+        {
+            Process program = lines.Start("mono", "\"" + Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "FirmwareUpdate.exe") + "\"");
+            Assert.False(program.WaitForExit(4000));
+        }
+
+        [Fact]
+        public void PortListRefreshKeepsTheChosenPort()
+        {
+            var form = new MainFrm("en");
+            form.Show();
+            var ports = Field<ComboBox>(form, "PortCmb");
+            object chosen = ports.Items[ports.Items.Count - 1];
+            ports.SelectedItem = chosen;
+            var refresh = new Thread(() => Call(form, "updateSerialPortList", (object)null));
+            refresh.Start();
+            refresh.Join();
+            Application.DoEvents();
+            Assert.Equal(chosen, ports.SelectedItem);
+            form.Hide();
+        }
+
+        [Fact]
+        public void PortThatFailsToOpenLeavesTheFormClosed()
+        {
+            var form = new MainFrm("en");
+            form.Show();
+            Field<ComboBox>(form, "PortCmb").SelectedItem = lines.MissingPort;
+            Call(form, "okBtn_Click");
+            Assert.False(Field<System.IO.Ports.SerialPort>(form, "serialPort1").IsOpen);
+            Assert.Equal("Open", Field<Button>(form, "okBtn").Text);
+            Assert.True(Field<ComboBox>(form, "PortCmb").Enabled);
+            Assert.False(Field<Button>(form, "browseBtn").Enabled);
+            form.Hide();
+        }
+
+        [Fact]
+        public void DeviceChangeKeepsAListedOpenPort()
+        {
+            MainFrm form = OpenOn(lines.BootPort);
+            // WM_DEVICECHANGE with DBT_DEVNODES_CHANGED; a removal warning would be modal on the
+            // calling thread.
+            var change = new Thread(() => Call(form, "WndProc", Message.Create(form.Handle, 0x0219, (IntPtr)0x0007, IntPtr.Zero)));
+            change.IsBackground = true;
+            change.Start();
+            bool returned = change.Join(3000);
+            if (!returned) CloseMessageBox();
+            Assert.True(returned);
+            Assert.True(Field<System.IO.Ports.SerialPort>(form, "serialPort1").IsOpen);
+            Assert.Equal("Close", Field<Button>(form, "okBtn").Text);
+            CloseForm(form);
         }
 
         [Fact]

@@ -77,7 +77,7 @@ namespace FirmwareUpdate.DataFrame
                         INFO.Add((byte)((parInfo.Value >> 24) & 0xFF));
                         INFO.Add((byte)((parInfo.Value >> 16) & 0xFF));
                     }
-                    if (parInfo.ByteNum == 2)
+                    if (parInfo.ByteNum == 2 || parInfo.ByteNum == 4)
                     {
                         INFO.Add((byte)((parInfo.Value >> 8) & 0xFF));
                     }

@@ -109,13 +109,12 @@ namespace FirmwareUpdate.DataFrame
                 throw new Exception("Format error(CID1)");
 
             result.CID2 = Convert.ToChar(frameByte[5]);
-            // These conditions join tests with &&, and one character cannot match different
-            // values, so CID2 and CID3 never throw.
-            if (result.CID2 == cmd.CID2_Eprom && result.CID2 == cmd.CID2_Flash)
+            if (result.CID2 != cmd.CID2_Eprom && result.CID2 != cmd.CID2_Flash)
                 throw new Exception("Format error(CID2)");
 
             result.CID3 = Convert.ToChar(frameByte[6]);
-            if (result.CID3 == cmd.CID3_B && result.CID3 == cmd.CID3_D && result.CID3 == cmd.CID3_L && result.CID3 == cmd.CID3_G)
+            // The write-enable request carries CID2_Eprom as its CID3; a refusal carries CID3_N.
+            if (result.CID3 != cmd.CID3_B && result.CID3 != cmd.CID3_D && result.CID3 != cmd.CID3_L && result.CID3 != cmd.CID3_G && result.CID3 != cmd.CID3_N && result.CID3 != cmd.CID2_Eprom)
                 throw new Exception("Format error(CID3)");
 
             // LEN is read from bytes 7 and 8; the data starts at byte 11 after the two ADR bytes,
@@ -264,14 +263,13 @@ namespace FirmwareUpdate.DataFrame
             byte[] dataArray = new byte[count];
             Data.CopyTo(index, dataArray, 0, count);
             listTemp.AddRange(dataArray);
-            // The UInt16 sum wraps at 0x10000 as it adds, then the % 0xFFFF is also applied, so it
-            // can differ from the other overload.
-            UInt16 sum = 0;
+            // Sum modulo 0x10000, as getFrameCRC and the other overload do.
+            int sum = 0;
             for (int i = 0; i < listTemp.Count; i++)
             {
                 sum += listTemp[i];
             }
-            sum %= 0xFFFF;
+            sum %= 0x10000;
             sum =(UInt16) (~(sum) + 1);
             listTemp.Add((byte)((sum >> 8) & 0xFF));
             listTemp.Add((byte)((sum) & 0xFF));

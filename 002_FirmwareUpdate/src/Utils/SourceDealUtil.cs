@@ -27,8 +27,8 @@ namespace FirmwareUpdate.Utils
             get { return dataFrameBuffer; }
         }
         /// <summary>
-        /// Returns the data fields of all lines joined in file order. Addresses, record types and
-        /// checksums are never read.
+        /// Returns the data fields of the data records (type 00) joined in file order. Addresses
+        /// and checksums are never read.
         /// </summary>
         public static byte[] getValidBytesDataFromFile(string filePath)
         {
@@ -52,6 +52,8 @@ namespace FirmwareUpdate.Utils
             string str = String.Empty;
             for (int i = 0; i < dataLines.Length; i++)
             {
+                // Only data records carry image bytes; address, start and end records are passed over.
+                if (dataLines[i].Substring(7, 2) != "00") continue;
                 str += getValidDataFromString(1, 2, dataLines[i]);
             }            
             return str;

@@ -93,6 +93,7 @@ namespace FirmwareUpdate.Service.Impl
                 if (IsSucess)
                 {
                     //第二步请求总的数据包数
+                    IsSucess = false;
                     BootDataFrame reqWriteEnableFrame = ReqFlashDataLength();
                     if (sendBootDataFrame != null)
                     {
@@ -185,6 +186,11 @@ namespace FirmwareUpdate.Service.Impl
                         LogUtil.Error(Language.GetPackageCntFail);
                     }
                 }
+                else
+                {
+                    UIMessageBox.ShowError(Language.DownLoadFail, true);
+                    LogUtil.Error(Language.DownLoadFail);
+                }
             }));
             // The thread is started before it is marked as a background thread; setting the flag
             // while it runs is allowed.
@@ -199,10 +205,9 @@ namespace FirmwareUpdate.Service.Impl
         {
             try
             {
-                // If thread is null, thread.IsAlive throws a NullReferenceException; the catch
-                // below turns it into a log entry.
-                if (!(thread == null && !thread.IsAlive) ||
-                    thread.ThreadState == System.Threading.ThreadState.Running)
+                // Only a download thread that is still running is stopped.
+                if (thread != null && (thread.IsAlive ||
+                    thread.ThreadState == System.Threading.ThreadState.Running))
                 {
                     IsSucess = false;
                     if (updataProcessBar != null)
