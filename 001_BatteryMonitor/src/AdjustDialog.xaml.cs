@@ -70,9 +70,8 @@ namespace BatteryMonitor
             // Commit the pending cell edit first so the typed value reaches VarValue before the
             // frame is built.
             adjustDataGrid.CommitEdit();
-            // The frame uses the selected row, not the row index from the command parameter, so
-            // the button click is expected to have selected its own row.
-            ParaIntVar setVar = (ParaIntVar)adjustDataGrid.SelectedItem;
+            // The frame uses the row of the clicked button, whose index is the command parameter.
+            ParaIntVar setVar = (ParaIntVar)adjustDataGrid.Items[(int)e.Parameter];
             DataFrame frame = ReqAdjustFrame(setVar);
             if (requestSendEvent!=null)
             {

@@ -26,6 +26,9 @@ namespace BatteryMonitor
 
 		public event OpenPromptDialogEvent openPromptDialogEvent;
 
+		[System.Runtime.InteropServices.DllImport("gdi32.dll")]
+		private static extern bool DeleteObject(IntPtr hObject);
+
 		public SNSettingDialog()
 		{
 			InitializeComponent();
@@ -146,7 +149,11 @@ namespace BatteryMonitor
 			if (!string.IsNullOrEmpty(SNTxb.Text))
 			{
 				Bitmap source = Generate1(SNTxb.Text, 200, 200);
-				BitmapSource source2 = Imaging.CreateBitmapSourceFromHBitmap(source.GetHbitmap(), IntPtr.Zero, Int32Rect.Empty, BitmapSizeOptions.FromEmptyOptions());
+				IntPtr hBitmap = source.GetHbitmap();
+				BitmapSource source2 = Imaging.CreateBitmapSourceFromHBitmap(hBitmap, IntPtr.Zero, Int32Rect.Empty, BitmapSizeOptions.FromEmptyOptions());
+				// The image keeps its own copy: the GDI bitmap and the Bitmap are released here.
+				DeleteObject(hBitmap);
+				source.Dispose();
 				Qrcode.Source = source2;
 			}
 		}
@@ -277,7 +284,7 @@ namespace BatteryMonitor
 				BatSNTxb.MaxLength = 0;
 				if (BatSNTxb.Text.Length > 30)
 				{
-					MessageBox.Show((string)Application.Current.Resources["SnSettingForm_SNTooLong"], (string)Application.Current.Resources["SnSettingForm_SnTips"], MessageBoxButton.OK, MessageBoxImage.Exclamation);
+					MessageBox.Show((string)Application.Current.Resources["SnSettingForm_BatSnTooLong"], (string)Application.Current.Resources["SnSettingForm_SnTips"], MessageBoxButton.OK, MessageBoxImage.Exclamation);
 					return;
 				}
 				DataFrame dataFrame = SetBatSn(BatSNTxb.Text);

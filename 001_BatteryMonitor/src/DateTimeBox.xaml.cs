@@ -31,8 +31,7 @@ namespace BatteryMonitor
 
         /// <summary>
         /// These fields mirror the parts of Time and are written only by OnTimeChanged and the part
-        /// setters. They stay 0 until Time first changes, so a part setter that runs earlier builds
-        /// a DateTime with month 0 and throws.
+        /// setters. The constructor fills them from the default Time.
         /// </summary>
         int year;
         int month;
@@ -47,6 +46,7 @@ namespace BatteryMonitor
         public DateTimeBox()
         {
             InitializeComponent();
+            OnTimeChanged(this, new DependencyPropertyChangedEventArgs(TimeProperty, Time, Time));
         }
         #region INotifyPropertyChanged Members
 
@@ -140,12 +140,12 @@ namespace BatteryMonitor
             }
             set
             {
-                this.year = value;
                 // Setting Time runs OnTimeChanged only when the value differs, and that handler
-                // already raises Year and Time. The next line notifies anyway, covering the case
-                // where the value is unchanged. A combination such as Day 31 with Month 4 makes
-                // the DateTime constructor throw ArgumentOutOfRangeException before Time is set.
-                this.Time = new DateTime(this.year, this.month, this.day, this.hour, this.minute, this.second);
+                // already raises Year and Time. The notification below covers the case where the
+                // value is unchanged. A combination such as Day 31 with Month 4 makes the DateTime
+                // constructor throw ArgumentOutOfRangeException before Time or the part is set.
+                this.Time = new DateTime(value, this.month, this.day, this.hour, this.minute, this.second);
+                this.year = value;
                 OnMultiPropertyChanged("Year", "Time");
             }
         }
@@ -162,8 +162,8 @@ namespace BatteryMonitor
             }
             set
             {
+                this.Time = new DateTime(this.year, value, this.day, this.hour, this.minute, this.second);
                 this.month = value;
-                this.Time = new DateTime(this.year, this.month, this.day, this.hour, this.minute, this.second);
                 OnMultiPropertyChanged("Month", "Time");
             }
         }
@@ -180,8 +180,8 @@ namespace BatteryMonitor
             }
             set
             {
+                this.Time = new DateTime(this.year, this.month, value, this.hour, this.minute, this.second);
                 this.day = value;
-                this.Time = new DateTime(this.year, this.month, this.day, this.hour, this.minute, this.second);
                 OnMultiPropertyChanged("Day", "Time");
             }
         }
@@ -198,8 +198,8 @@ namespace BatteryMonitor
             }
             set
             {
+                this.Time = new DateTime(this.year, this.month, this.day, value, this.minute, this.second);
                 this.hour = value;
-                this.Time = new DateTime(this.year, this.month, this.day, this.hour, this.minute, this.second);
                 OnMultiPropertyChanged("Hour", "Time");
             }
         }
@@ -216,8 +216,8 @@ namespace BatteryMonitor
             }
             set
             {
+                this.Time = new DateTime(this.year, this.month, this.day, this.hour, value, this.second);
                 this.minute = value;
-                this.Time = new DateTime(this.year, this.month, this.day, this.hour, this.minute, this.second);
                 OnMultiPropertyChanged("Minute", "Time");
             }
         }
@@ -234,8 +234,8 @@ namespace BatteryMonitor
             }
             set
             {
+                this.Time = new DateTime(this.year, this.month, this.day, this.hour, this.minute, value);
                 this.second = value;
-                this.Time = new DateTime(this.year, this.month, this.day, this.hour, this.minute, this.second);
                 OnMultiPropertyChanged("Second", "Time");
             }
         }

@@ -82,8 +82,10 @@ namespace BatteryMonitor
                         StringBuilder strLine = new StringBuilder();
                         for (int j = 0; j < recordTable.Columns.Count; j++)
                         {
-                            // Every field is followed by a tab, including the last one.
-                            strLine.Append((studioCtrl.FrameRecordTable.Rows[i][j]).ToString() + "\t");
+                            // Every field is followed by a tab, including the last one; reserved
+                            // columns are left out, as in the header.
+                            if (studioCtrl.FrameRecordTable.Columns[j].Caption != "保留")
+                                strLine.Append((studioCtrl.FrameRecordTable.Rows[i][j]).ToString() + "\t");
                         }
                         sw.WriteLine(strLine.ToString());
                     }

@@ -83,7 +83,7 @@ namespace BatteryMonitor
         #region FunctionEvent_Ctrl
         private void SendOnePara_CanExecute(object sender, CanExecuteRoutedEventArgs e)
         {
-            if (e.Parameter == null)
+            if (e.Parameter == null || studioCtrl == null)
             {
                 e.CanExecute = false;
                 return;

@@ -128,6 +128,7 @@ namespace BatteryMonitor
             if (userCancelEvent != null)
                 userCancelEvent(this);
 
+            if (ReSendTimer != null) ReSendTimer.Dispose();
             this.Close();
         }
 
@@ -135,6 +136,7 @@ namespace BatteryMonitor
         {
             if (userCancelEvent != null)
                 userCancelEvent(this);
+            if (ReSendTimer != null) ReSendTimer.Dispose();
             this.Close();
         }
 

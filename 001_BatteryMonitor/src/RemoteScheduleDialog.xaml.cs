@@ -175,8 +175,7 @@ namespace BatteryMonitor
             p.Value = 31;
             int packIndex = studioCtrl.CurDispPackIndex;
             DataFrame df = new DataFrame(studioCtrl.RemoteProtocolVer, studioCtrl.ProtocolCmd.CID2_ScheduleRecord, packIndex, new ParaInfo[] { p });
-            // This shares the same prompt text resource as the start request.
-            df.Comment = (string)Application.Current.Resources["DataFrame_OpenScheduleRecord"];
+            df.Comment = (string)Application.Current.Resources["DataFrame_CloseScheduleRecord"];
             return df;
         }
 

@@ -153,12 +153,14 @@ namespace BatteryMonitor
             set
             {
                 linkStatus = value;
-                // LinkOn and LinkOff are computed from linkStatus and have no setters. Their
-                // change events must be raised here, or controls bound to them keep the previous
-                // state.
+                // LinkOn, LinkOff, Linking and Breaking are computed from linkStatus and have no
+                // setters. Their change events must be raised here, or controls bound to them keep
+                // the previous state.
                 OnPropertyChanged(new PropertyChangedEventArgs("LinkStatus"));
                 OnPropertyChanged(new PropertyChangedEventArgs("LinkOn"));
                 OnPropertyChanged(new PropertyChangedEventArgs("LinkOff"));
+                OnPropertyChanged(new PropertyChangedEventArgs("Linking"));
+                OnPropertyChanged(new PropertyChangedEventArgs("Breaking"));
             }
         }
         public bool LinkOn { get { return linkStatus == LinkStatusEnum.LINK_ON; } }

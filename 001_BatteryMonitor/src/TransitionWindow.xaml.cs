@@ -115,9 +115,9 @@ namespace BatteryMonitor
                                 if (sendCountNow == _sendCount)
                                 {
                                     // The callback runs on a thread-pool thread, so Result is set
-                                    // through the dispatcher.
-                                    this.Dispatcher.BeginInvoke(new Action(() => Result = false));
+                                    // through the dispatcher, after ErrMsg.
                                     ErrMsg = (String)App.Current.Resources["TransWindowForm_TimeOut"];
+                                    this.Dispatcher.BeginInvoke(new Action(() => Result = false));
                                 }
                             }
                             catch (Exception)
@@ -145,7 +145,9 @@ namespace BatteryMonitor
         private void splashWindow_Closing(object sender, System.ComponentModel.CancelEventArgs e)
         {
             // ShowDialog returns true only when Result was set to true. Setting DialogResult
-            // requires the window to have been opened with ShowDialog.
+            // requires the window to have been opened with ShowDialog. A window closed before its
+            // result stops its timer here.
+            if (ReSendTimer != null) ReSendTimer.Dispose();
             this.DialogResult = Result;
         }
 

@@ -30,8 +30,8 @@ namespace BatteryMonitor
                 {
                     Application.Current.Shutdown();
                     System.Threading.Thread.Sleep(2000);
-                    string sysDir = Directory.GetCurrentDirectory();
-                    Process.Start(sysDir + "/BatteryMonitor.exe");
+                    string sysDir = AppDomain.CurrentDomain.BaseDirectory;
+                    Process.Start(Path.Combine(sysDir, "BatteryMonitor.exe"));
                 }
             }
             else

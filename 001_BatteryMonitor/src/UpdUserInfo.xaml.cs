@@ -19,9 +19,9 @@ namespace BatteryMonitor
 
         private void OkButton_Click(object sender, RoutedEventArgs e)
         {
-            StudioCtrl.setAppSettingItem("UserName", this.userNameTxb.Text);
             if (this.passwordTxb.Password.Equals(this.confirmPasswordTxb.Password))
             {
+                StudioCtrl.setAppSettingItem("UserName", this.userNameTxb.Text);
                 StudioCtrl.setAppSettingItem("Password", this.passwordTxb.Password);
                 MessageBoxResult mbr = MessageBox.Show((string)Application.Current.Resources["UpdForm_UserInfoResetSucess"],
                     (string)Application.Current.Resources["UpdForm_Tips"],
@@ -31,8 +31,8 @@ namespace BatteryMonitor
                 {
                     Application.Current.Shutdown();
                     System.Threading.Thread.Sleep(2000);
-                    string sysDir = Directory.GetCurrentDirectory();
-                    Process.Start(sysDir + "/BatteryMonitor.exe");
+                    string sysDir = AppDomain.CurrentDomain.BaseDirectory;
+                    Process.Start(Path.Combine(sysDir, "BatteryMonitor.exe"));
                 }
             }
             else
