@@ -25,5 +25,5 @@ XML
 
 mono "$root/stubs/BootDevice/bin/Debug/net48/BootDevice.exe" "$run/device" "$image" &
 device=$!
-cd "$root/002_FirmwareUpdate/src/bin/Debug/net48"
+cd "$root/FirmwareUpdate/bin/Debug/net48"
 LD_PRELOAD="$root/stubs/native/libwinstub.so" mono FirmwareUpdate.exe "$lang"
