@@ -45,7 +45,7 @@ namespace FirmwareUpdate
             InitializeComponent();
             // Anything other than "en" falls back to Chinese, the same as the parameterless
             // constructor.
-            if (language == "en") LanguageUtil.SetEN(); else if (language == "zh") LanguageUtil.SetCH(); else LanguageUtil.SetCH();
+            if (language == "en") LanguageUtil.SetEN(); else LanguageUtil.SetCH();
             Control.CheckForIllegalCrossThreadCalls = false;
 
             //委托注册
@@ -252,23 +252,21 @@ namespace FirmwareUpdate
             RegistryKey LM = Registry.LocalMachine;
 
             //2.访问 COM
-            RegistryKey rkComName = LM.OpenSubKey("HARDWARE");
-            RegistryKey rkHardWareMap = rkComName.OpenSubKey("DEVICEMAP");
-            RegistryKey rkSerialCommKey = rkHardWareMap.OpenSubKey("SERIALCOMM");
-            rkComName.Close();
-            rkHardWareMap.Close();
+            RegistryKey rkHardware = LM.OpenSubKey("HARDWARE");
+            RegistryKey rkDeviceMap = rkHardware.OpenSubKey("DEVICEMAP");
+            RegistryKey rkSerialCommKey = rkDeviceMap.OpenSubKey("SERIALCOMM");
+            rkHardware.Close();
+            rkDeviceMap.Close();
             // With no SERIALCOMM key the list is left as it was.
             if (rkSerialCommKey == null) return;
 
             //3.串口名称
             List<String> strArr = new List<String>();
-            string[] valueName = rkSerialCommKey.GetValueNames();
             string[] ValueRegist = rkSerialCommKey.GetValueNames();
 
             //获取具体串口的数量
             int key_count = rkSerialCommKey.ValueCount;
 
-            strArr.Clear();
             // With no ports listed, the combo keeps its previous list instead of being emptied.
             if (key_count > 0)
             {
@@ -303,9 +301,9 @@ namespace FirmwareUpdate
                 RegistryKey LM = Registry.LocalMachine;
 
                 //2.访问 COM
-                RegistryKey rkComName = LM.OpenSubKey("HARDWARE");
-                RegistryKey rkHardWareMap = rkComName.OpenSubKey("DEVICEMAP");
-                RegistryKey rkSerialCommKey = rkHardWareMap.OpenSubKey("SERIALCOMM");
+                RegistryKey rkHardware = LM.OpenSubKey("HARDWARE");
+                RegistryKey rkDeviceMap = rkHardware.OpenSubKey("DEVICEMAP");
+                RegistryKey rkSerialCommKey = rkDeviceMap.OpenSubKey("SERIALCOMM");
 
                 string[] valueName = rkSerialCommKey.GetValueNames();
 
@@ -425,7 +423,7 @@ namespace FirmwareUpdate
                     {
                         LogUtil.Error(string.Format("{0}" + Language.PortNotExist, config.portName));
                     }
-                    else LogUtil.Error(ex.Message.ToString());
+                    else LogUtil.Error(ex.Message);
                 }
             }
         }
@@ -437,20 +435,18 @@ namespace FirmwareUpdate
             RegistryKey LM = Registry.LocalMachine;
 
             //2.访问 COM
-            RegistryKey rkComName = LM.OpenSubKey("HARDWARE");
-            RegistryKey rkHardWareMap = rkComName.OpenSubKey("DEVICEMAP");
-            RegistryKey rkSerialCommKey = rkHardWareMap.OpenSubKey("SERIALCOMM");
+            RegistryKey rkHardware = LM.OpenSubKey("HARDWARE");
+            RegistryKey rkDeviceMap = rkHardware.OpenSubKey("DEVICEMAP");
+            RegistryKey rkSerialCommKey = rkDeviceMap.OpenSubKey("SERIALCOMM");
             if (rkSerialCommKey == null) return false;
 
             //3.串口名称
             List<String> strArr = new List<String>();
-            string[] valueName = rkSerialCommKey.GetValueNames();
             string[] ValueRegist = rkSerialCommKey.GetValueNames();
 
             //获取具体串口的数量
             int key_count = rkSerialCommKey.ValueCount;
 
-            strArr.Clear();
             if (key_count > 0)
             {
                 for (int i = 0; i < key_count; i++)
@@ -490,10 +486,10 @@ namespace FirmwareUpdate
 
             // The "baudrate" and "databit" settings are comma-separated lists. The defaults 19200
             // and 8 are selected by string, so they must appear in those lists to be selected.
-            baudrateCmb.DataSource = ConfigurationManager.AppSettings["baudrate"].ToString().Split(new char[] { ',' });
+            baudrateCmb.DataSource = ConfigurationManager.AppSettings["baudrate"].Split(new char[] { ',' });
             baudrateCmb.SelectedItem = 19200.ToString();
 
-            dataBitCmb.DataSource = ConfigurationManager.AppSettings["databit"].ToString().Split(new char[] { ',' });
+            dataBitCmb.DataSource = ConfigurationManager.AppSettings["databit"].Split(new char[] { ',' });
             dataBitCmb.SelectedItem = 8.ToString();
 
             stopBitCmb.DataSource = Enum.GetValues(typeof(System.IO.Ports.StopBits));
@@ -504,7 +500,7 @@ namespace FirmwareUpdate
 
 
             //Pack连接
-            JArray packArray = JArray.Parse(ConfigurationManager.AppSettings["PackList"].ToString());
+            JArray packArray = JArray.Parse(ConfigurationManager.AppSettings["PackList"]);
             // PackList is a JSON array of objects with "name" and "value". The name is shown, and
             // the value must parse as an int and becomes config.packIndex. ItemArray[1] is the
             // value column because it is added second.
@@ -723,7 +719,7 @@ namespace FirmwareUpdate
             }
             catch (Exception ex)
             {
-                LogUtil.Error(ex.Message.ToString());
+                LogUtil.Error(ex.Message);
             }
             // Always passed on, even after an exception above, so the form keeps its default
             // message handling.

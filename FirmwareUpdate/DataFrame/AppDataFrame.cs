@@ -114,7 +114,7 @@ namespace FirmwareUpdate.DataFrame
             var commstr = result.ToString();
             for (int i = 0; i < commstr.Length; i++)
             {
-                char ch = (char)commstr[i];
+                char ch = commstr[i];
                 ret += ch;
             }
 

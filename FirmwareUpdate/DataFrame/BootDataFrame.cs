@@ -148,10 +148,10 @@ namespace FirmwareUpdate.DataFrame
             // frame length minus the 4 SOI bytes and 6 trailing bytes.
             if (result.CHECKSUM != getFrameCRC(frameByte))
                 throw new Exception("Frame Checksum error");
-            if (frameByte[13 + result.LEN] != Convert.ToByte(0x0d) ||
-                frameByte[14 + result.LEN] != Convert.ToByte(0x0d) ||
-                frameByte[15 + result.LEN] != Convert.ToByte(0x0d) ||
-                frameByte[16 + result.LEN] != Convert.ToByte(0x0d))
+            if (frameByte[13 + result.LEN] != EOI1 ||
+                frameByte[14 + result.LEN] != EOI2 ||
+                frameByte[15 + result.LEN] != EOI3 ||
+                frameByte[16 + result.LEN] != EOI4)
                 throw new Exception("Format error(EOI)");
             return result;
         }
@@ -230,10 +230,10 @@ namespace FirmwareUpdate.DataFrame
             // SOI is put in front only after the sum, so the header bytes are not part of the
             // checksum.
             listTemp.InsertRange(0, result);
-            listTemp.Add(0x0D);
-            listTemp.Add(0x0D);
-            listTemp.Add(0x0D);
-            listTemp.Add(0x0D);
+            listTemp.Add(EOI1);
+            listTemp.Add(EOI2);
+            listTemp.Add(EOI3);
+            listTemp.Add(EOI4);
             return listTemp.ToArray();
         }
 
@@ -275,10 +275,10 @@ namespace FirmwareUpdate.DataFrame
             listTemp.Add((byte)((sum) & 0xFF));
 
             listTemp.InsertRange(0, result);
-            listTemp.Add(0x0D);
-            listTemp.Add(0x0D);
-            listTemp.Add(0x0D);
-            listTemp.Add(0x0D);
+            listTemp.Add(EOI1);
+            listTemp.Add(EOI2);
+            listTemp.Add(EOI3);
+            listTemp.Add(EOI4);
             return listTemp.ToArray();
         }
     }

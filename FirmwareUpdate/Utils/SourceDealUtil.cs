@@ -38,14 +38,12 @@ namespace FirmwareUpdate.Utils
         }
         private static string getValidDataFromString(int startIndex, int length, string dataLine)
         {
-            string str = String.Empty;
             // The two hex digits at startIndex give the byte count, doubled to a character count.
             // For example, ":10…" gives 0x10 = 16 bytes, so 32 characters.
             int DataLen = Convert.ToInt32(dataLine.Substring(startIndex, length), 16) * 2;
             // Data starts at column 9, after ':', the count, the 4-digit address and the type. A
             // blank or short line throws ArgumentOutOfRangeException.
-            str = dataLine.Substring(9, DataLen);
-            return str;
+            return dataLine.Substring(9, DataLen);
         }
         private static string dataLinesToString(string[] dataLines)
         {
@@ -61,13 +59,12 @@ namespace FirmwareUpdate.Utils
         private static byte[] getBytesFromString(string[] fileBuffer)
         {
             List<byte> bytes = new List<byte>();
-            string orignalData = string.Empty;
-            orignalData = dataLinesToString(fileBuffer);
+            string orignalData = dataLinesToString(fileBuffer);
             int startIndex = 0;
             for(int i= 0;i< orignalData.Length/2;i++)
             {
                 // Each pair of hex characters becomes one byte.
-                bytes.Add(System.Convert.ToByte(System.Convert.ToInt16(orignalData.Substring(startIndex, 2), 16)));
+                bytes.Add(Convert.ToByte(orignalData.Substring(startIndex, 2), 16));
                 startIndex = startIndex + 2;
             }
             return bytes.ToArray();

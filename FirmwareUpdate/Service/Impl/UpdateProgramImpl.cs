@@ -52,8 +52,6 @@ namespace FirmwareUpdate.Service.Impl
 
         private OperateCommand command = new OperateCommand();
 
-        int addr = 0;
-
         [DllImport("kernel32.dll", EntryPoint = "GetTickCount")]
         private static extern uint GetTickCount();
 
@@ -78,7 +76,7 @@ namespace FirmwareUpdate.Service.Impl
                 // Cleared before the reset so a true value from an earlier run cannot pass the
                 // first check.
                 IsSucess = false;
-                // This local hides the addr field, so every download starts writing at offset 0.
+                // Every download starts writing at offset 0.
                 int addr = 0;
                 AppDataFrame resetDataFrame = ResetFrame();
 
@@ -156,7 +154,7 @@ namespace FirmwareUpdate.Service.Impl
                             {
                                 IsSucess = false;
                                 BootDataFrame ef = ExecuteComm();
-                                if (sendAppDataFrame != null)
+                                if (sendBootDataFrame != null)
                                 {
                                     sendBootDataFrame(ef);
                                 }
@@ -233,9 +231,8 @@ namespace FirmwareUpdate.Service.Impl
         {
             // Cuts the image into PackageLen-sized arrays and writes the count to packCount. A
             // multiple of 512 gives no padding; an empty image gives no packets.
-            int yu = 0;
-            yu = data.Length % PackageLen;
-            if (yu != 0)
+            int remainder = data.Length % PackageLen;
+            if (remainder != 0)
             {
                 packCount = (data.Length / PackageLen) + 1;
             }
@@ -243,7 +240,7 @@ namespace FirmwareUpdate.Service.Impl
             {
                 packCount = (data.Length / PackageLen);
             }
-            List<byte[]> reutrnList = new List<byte[]>(packCount);
+            List<byte[]> returnList = new List<byte[]>(packCount);
             List<byte> dataList = data.ToList();
             int index = 0;
             for (int i = 0; i < packCount; i++)
@@ -253,17 +250,17 @@ namespace FirmwareUpdate.Service.Impl
                     byte[] tmp = new byte[PackageLen];
                     // Copies only the remaining bytes; the rest of tmp stays zero.
                     dataList.CopyTo(index, tmp, 0, data.Length - index);
-                    reutrnList.Add(tmp);
+                    returnList.Add(tmp);
                 }
                 else
                 {
                     byte[] t = new byte[PackageLen];
                     dataList.CopyTo(index, t, 0, PackageLen);
-                    reutrnList.Add(t);
+                    returnList.Add(t);
                     index += PackageLen;
                 }
             }
-            return reutrnList;
+            return returnList;
         }
 
         /// <summary>
@@ -344,8 +341,8 @@ namespace FirmwareUpdate.Service.Impl
             ParaInfo infoCNT = new ParaInfo();
             infoCNT.ByteNum = 1;
             infoCNT.Value = 0;
-            AppDataFrame resetDataFrame = new AppDataFrame((byte)0x26,
-                                                                (byte)0x45,
+            AppDataFrame resetDataFrame = new AppDataFrame(0x26,
+                                                                0x45,
                 infoAddress, //info[3] AddrL
                 infoData,   //info[4] DataL
                 infoCNT);
