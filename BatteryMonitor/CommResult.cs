@@ -18,10 +18,10 @@ namespace BatteryMonitor
         /// <summary>
         /// errMsg defaults to an empty string.
         /// </summary>
-        public CommResult(DataFrame request, string rcecieve, string errMsg = "")
+        public CommResult(DataFrame request, string recieve, string errMsg = "")
         {
             RequestFrame = request;
-            RecieveStr = rcecieve;
+            RecieveStr = recieve;
             ErrMsg = errMsg;
         }
     }

@@ -92,7 +92,7 @@ namespace BatteryMonitor
                     {
                         INFO.Add((byte)(info.Value >> 8));
                     }
-                    INFO.Add((byte)(info.Value>>0));
+                    INFO.Add((byte)info.Value);
                 }
                 // Example: three INFO bytes become six hex characters, so LENGTH = 6.
                 LENGTH = (Int16)(INFO.Count * 2);
@@ -123,7 +123,7 @@ namespace BatteryMonitor
 
             //CID1
             byte cid1 = Convert.ToByte(frameStr.Substring(5, 2), 16);
-            if (cid1 != 0x46)
+            if (cid1 != CID1)
                 throw new Exception("Format error(CID1)");
 
             //CID2
@@ -175,7 +175,7 @@ namespace BatteryMonitor
                 throw new Exception("Frame Checksum error");
 
             //EOI
-            if (frameStr[frameStr.Length - 1] != 0x0d)
+            if (frameStr[frameStr.Length - 1] != EOI)
                 throw new Exception("Format error(EOI)");
        
             return frame;
@@ -308,32 +308,32 @@ namespace BatteryMonitor
 
             switch (RTN_code)
             {
-                case 0x00:
+                case RTN_NoneErr:
                     str = (string)Application.Current.Resources["DataFrame_CommResNormal"];
                     break;
 
-                case 0x01:
+                case RTN_VersionErr:
                     str = (string)Application.Current.Resources["DataFrame_ProtocolVerError"];
                     break;
-                case 0x02:
+                case RTN_CheckSumErr:
                     str = (string)Application.Current.Resources["DataFrame_DataCheckError"];
                     break;
-                case 0x03:
+                case RTN_LenCheckErr:
                     str = (string)Application.Current.Resources["DataFrame_LenCheckError"];
                     break;
-                case 0x04:
+                case RTN_CID2Err:
                     str = (string)Application.Current.Resources["DataFrame_CommandNoSupport"];
                     break;
-                case 0x05:
+                case RTN_FormatErr:
                     str = (string)Application.Current.Resources["DataFrame_DataFormatError"];
                     break;
-                case 0x06:
+                case RTN_InvaidDataErr:
                     str = (string)Application.Current.Resources["DataFrame_DataInvalid"];
                     break;
-                case 0x07:
+                case RTN_AddrGroupErr:
                     str = (string)Application.Current.Resources["DataFrame_AddressError"];
                     break;
-                case 0x08:
+                case RTN_MemExternalErr:
                     str = (string)Application.Current.Resources["DataFrame_FlashError"];
                     break;
                 default:
@@ -379,7 +379,7 @@ namespace BatteryMonitor
             for (int i = 0; i < byteNum; i++)
             {
                 result <<= 8;
-                result |= (uint)INFO[start + i];
+                result |= INFO[start + i];
             }
             return result;
         }
@@ -424,8 +424,7 @@ namespace BatteryMonitor
             {
                 temp[i] = (char)INFO[start + i];
             }
-            String str = new String(temp);
-            return str;
+            return new String(temp);
         }
 
         /// <summary>
@@ -436,8 +435,7 @@ namespace BatteryMonitor
         {
             char[] temp = new char[INFO.Count];
             Array.Copy(INFO.ToArray(), temp, INFO.Count);
-            String str = new String(temp);
-            return str;
+            return new String(temp);
         }
 
     }

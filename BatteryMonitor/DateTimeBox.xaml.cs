@@ -266,7 +266,6 @@ namespace BatteryMonitor
         DependencyPropertyChangedEventArgs e)
         {
             DateTimeBox ctl = (DateTimeBox)sender;
-            DateTime oldTime = (DateTime)e.OldValue;
             DateTime newTime = (DateTime)e.NewValue;
             ctl.year = newTime.Year;
             ctl.month = newTime.Month;

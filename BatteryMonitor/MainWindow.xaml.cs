@@ -363,8 +363,8 @@ namespace BatteryMonitor
 
         private void Login_Click(object sender, RoutedEventArgs e)
         {
-            string userName = Interaction.InputBox(Res("LoginForm_EnterUserName"), Res("LoginForm_MessgeBoxTitle"), "", -1, -1);
-            string password = Interaction.InputBox(Res("LoginForm_EnterPassword"), Res("LoginForm_MessgeBoxTitle"), "", -1, -1);
+            string userName = Interaction.InputBox(Res("LoginForm_EnterUserName"), Res("LoginForm_MessgeBoxTitle"));
+            string password = Interaction.InputBox(Res("LoginForm_EnterPassword"), Res("LoginForm_MessgeBoxTitle"));
             if (userName == ConfigurationManager.AppSettings["UserName"] && password == ConfigurationManager.AppSettings["Password"])
             {
                 studioCtrl.Login = true;

@@ -201,9 +201,8 @@ namespace BatteryMonitor
             modualNode.AppendChild(modualText);
             rootNode.InsertAfter(modualNode, rootNode.LastChild);
 
-            foreach (ParaIntVar item in paraList)
+            foreach (ParaIntVar tmpVal in paraList)
             {
-                ParaIntVar tmpVal = item;
                 XmlElement paraNode = xDoc.CreateElement("parameter");
                 XmlElement nameNode = xDoc.CreateElement("Name");
                 XmlElement valNode = xDoc.CreateElement("Value");
@@ -237,9 +236,8 @@ namespace BatteryMonitor
                 rootNode.InsertAfter(paraNode, rootNode.LastChild);
             }
 
-            foreach (ParaIntVar item in bitParaGroupList)
+            foreach (ParaIntVar tmpVal in bitParaGroupList)
             {
-                ParaIntVar tmpVal = item;
                 XmlElement paraNode = xDoc.CreateElement("param_bit_group");
                 XmlElement nameNode = xDoc.CreateElement("Name");
                 XmlElement valNode = xDoc.CreateElement("Value");

@@ -38,29 +38,23 @@ namespace BatteryMonitor
 		{
 			// The mode list comes from a comma-separated resource string. Selecting the first
 			// entry makes read the default mode.
-			string text = (string)Application.Current.Resources["SnSettingForm_ModelSource"];
-			char[] separator = new char[1]
-			{
-				','
-			};
-			string[] o = text.Split(separator);
-			modelComb.ItemsSource = o;
+			modelComb.ItemsSource = ((string)Application.Current.Resources["SnSettingForm_ModelSource"]).Split(',');
 			modelComb.SelectedIndex = 0;
-			DataFrame e2 = ReadSn();
+			DataFrame readSnFrame = ReadSn();
 			if (requestSendEvent != null)
 			{
 				// The serial is cleared before each read request so the box does not keep showing
 				// the previous value. Nothing is sent if no handler is attached to
 				// requestSendEvent.
 				studioCtrl.BoardSN = string.Empty;
-				requestSendEvent(this, new RequestSendEventArgs(e2));
+				requestSendEvent(this, new RequestSendEventArgs(readSnFrame));
 			}
 			SNTxb.Focus();
-			DataFrame e3 = ReadBatSn();
+			DataFrame readBatSnFrame = ReadBatSn();
 			if (requestSendEvent != null)
 			{
 				studioCtrl.BatSN = string.Empty;
-				requestSendEvent(this, new RequestSendEventArgs(e3));
+				requestSendEvent(this, new RequestSendEventArgs(readBatSnFrame));
 			}
 			// The grid is bound only after both read requests have gone out. isLoad becomes true
 			// only at the end of loading.
@@ -72,7 +66,7 @@ namespace BatteryMonitor
 		/// Renders text as a UTF-8 QR code with ECI disabled and a one-module quiet zone, at the
 		/// given pixel size.
 		/// </summary>
-		public static Bitmap Generate1(string text, int width, int height)
+		public static Bitmap GenerateQrCode(string text, int width, int height)
 		{
 			BarcodeWriter barcodeWriter = new BarcodeWriter();
 			barcodeWriter.Format = BarcodeFormat.QR_CODE;
@@ -121,7 +115,7 @@ namespace BatteryMonitor
 						// frame has already been built.
 						if (!studioCtrl.SnAdmin)
 						{
-							if (Interaction.InputBox((string)Application.Current.Resources["LoginForm_EnterPassword"], (string)Application.Current.Resources["LoginForm_EnterPassword"], "", -1, -1) == ConfigurationManager.AppSettings["SnLogin"])
+							if (Interaction.InputBox((string)Application.Current.Resources["LoginForm_EnterPassword"], (string)Application.Current.Resources["LoginForm_EnterPassword"]) == ConfigurationManager.AppSettings["SnLogin"])
 							{
 								studioCtrl.SnAdmin = true;
 								requestSendEvent(this, new RequestSendEventArgs(dataFrame));
@@ -148,13 +142,13 @@ namespace BatteryMonitor
 			// Empty text produces no new code, so the image keeps the last code that was drawn.
 			if (!string.IsNullOrEmpty(SNTxb.Text))
 			{
-				Bitmap source = Generate1(SNTxb.Text, 200, 200);
+				Bitmap source = GenerateQrCode(SNTxb.Text, 200, 200);
 				IntPtr hBitmap = source.GetHbitmap();
-				BitmapSource source2 = Imaging.CreateBitmapSourceFromHBitmap(hBitmap, IntPtr.Zero, Int32Rect.Empty, BitmapSizeOptions.FromEmptyOptions());
+				BitmapSource imageSource = Imaging.CreateBitmapSourceFromHBitmap(hBitmap, IntPtr.Zero, Int32Rect.Empty, BitmapSizeOptions.FromEmptyOptions());
 				// The image keeps its own copy: the GDI bitmap and the Bitmap are released here.
 				DeleteObject(hBitmap);
 				source.Dispose();
-				Qrcode.Source = source2;
+				Qrcode.Source = imageSource;
 			}
 		}
 
@@ -187,7 +181,7 @@ namespace BatteryMonitor
 				{
 					if (!studioCtrl.SnAdmin)
 					{
-						if (Interaction.InputBox((string)Application.Current.Resources["LoginForm_EnterPassword"], (string)Application.Current.Resources["LoginForm_EnterPassword"], "", -1, -1) == ConfigurationManager.AppSettings["SnLogin"])
+						if (Interaction.InputBox((string)Application.Current.Resources["LoginForm_EnterPassword"], (string)Application.Current.Resources["LoginForm_EnterPassword"]) == ConfigurationManager.AppSettings["SnLogin"])
 						{
 							studioCtrl.SnAdmin = true;
 							requestSendEvent(this, new RequestSendEventArgs(dataFrame));
@@ -235,7 +229,7 @@ namespace BatteryMonitor
 				{
 					if (!studioCtrl.SnAdmin)
 					{
-						if (Interaction.InputBox((string)Application.Current.Resources["LoginForm_EnterPassword"], (string)Application.Current.Resources["LoginForm_EnterPassword"], "", -1, -1) == ConfigurationManager.AppSettings["SnLogin"])
+						if (Interaction.InputBox((string)Application.Current.Resources["LoginForm_EnterPassword"], (string)Application.Current.Resources["LoginForm_EnterPassword"]) == ConfigurationManager.AppSettings["SnLogin"])
 						{
 							studioCtrl.SnAdmin = true;
 							requestSendEvent(this, new RequestSendEventArgs(dataFrame));
@@ -292,7 +286,7 @@ namespace BatteryMonitor
 				{
 					if (!studioCtrl.SnAdmin)
 					{
-						if (Interaction.InputBox((string)Application.Current.Resources["LoginForm_EnterPassword"], (string)Application.Current.Resources["LoginForm_EnterPassword"], "", -1, -1) == ConfigurationManager.AppSettings["SnLogin"])
+						if (Interaction.InputBox((string)Application.Current.Resources["LoginForm_EnterPassword"], (string)Application.Current.Resources["LoginForm_EnterPassword"]) == ConfigurationManager.AppSettings["SnLogin"])
 						{
 							studioCtrl.SnAdmin = true;
 							requestSendEvent(this, new RequestSendEventArgs(dataFrame));
@@ -330,22 +324,21 @@ namespace BatteryMonitor
 		/// </summary>
 		private DataFrame SetSn(string sn)
 		{
-			ParaInfo[] array = new ParaInfo[30];
+			ParaInfo[] paraArray = new ParaInfo[30];
 			int curDispPackIndex = studioCtrl.CurDispPackIndex;
 			for (int i = 0; i < 30; i++)
 			{
-				array[i].ByteNum = 1;
+				paraArray[i].ByteNum = 1;
 				if (i < sn.Length)
 				{
-					array[i].Value = sn[i];
+					paraArray[i].Value = sn[i];
 				}
 				else
 				{
-					char value = ' ';
-					array[i].Value = value;
+					paraArray[i].Value = ' ';
 				}
 			}
-			return new DataFrame(studioCtrl.RemoteProtocolVer, studioCtrl.ProtocolCmd.CID2_SetSN, curDispPackIndex, array)
+			return new DataFrame(studioCtrl.RemoteProtocolVer, studioCtrl.ProtocolCmd.CID2_SetSN, curDispPackIndex, paraArray)
 			{
 				Comment = (string)Application.Current.Resources["SnSettingForm_SetBatSn"]
 			};
@@ -366,22 +359,21 @@ namespace BatteryMonitor
 		/// </summary>
 		private DataFrame SetBatSn(string sn)
 		{
-			ParaInfo[] array = new ParaInfo[30];
+			ParaInfo[] paraArray = new ParaInfo[30];
 			int curDispPackIndex = studioCtrl.CurDispPackIndex;
 			for (int i = 0; i < 30; i++)
 			{
-				array[i].ByteNum = 1;
+				paraArray[i].ByteNum = 1;
 				if (i < sn.Length)
 				{
-					array[i].Value = sn[i];
+					paraArray[i].Value = sn[i];
 				}
 				else
 				{
-					char value = ' ';
-					array[i].Value = value;
+					paraArray[i].Value = ' ';
 				}
 			}
-			return new DataFrame(studioCtrl.RemoteProtocolVer, studioCtrl.ProtocolCmd.CID2_SetBatSN, curDispPackIndex, array)
+			return new DataFrame(studioCtrl.RemoteProtocolVer, studioCtrl.ProtocolCmd.CID2_SetBatSN, curDispPackIndex, paraArray)
 			{
 				Comment = (string)Application.Current.Resources["SnSettingForm_SetBmsSn"]
 			};

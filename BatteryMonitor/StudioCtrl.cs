@@ -856,7 +856,7 @@ namespace BatteryMonitor
             {
                 // For i below 16, 1 << i is positive, so the cast to uint keeps exactly one bit.
                 // Example: a flag of 0x0B has bits 0, 1 and 3 set and counts 3 packs.
-                if (((ulong)PacksScanFlag & (uint)(1 << i)) != 0)
+                if ((PacksScanFlag & (uint)(1 << i)) != 0)
                     packCnt++;
             }
             // An empty selection still counts as one pack, so callers can divide by the result

@@ -60,7 +60,7 @@ namespace BatteryMonitor
             {
                 // Celsius input is cut to a whole number through Int32, so 25.7 becomes 25.
                 Int32 origVal = (Int32)srcVal;
-                desVal = (float)origVal;
+                desVal = origVal;
             }
             else if (srcType == TmprType.F)
             {
@@ -115,7 +115,7 @@ namespace BatteryMonitor
                 // 32768 are kept as they are.
                 if (origVal >= 32768)
                     origVal = -((~origVal + 1) & 0xFFFF);
-                desVal = (decimal)origVal;
+                desVal = origVal;
             }
             else if (srcType == TmprType.F)
             {
