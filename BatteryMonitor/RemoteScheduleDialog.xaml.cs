@@ -81,7 +81,7 @@ namespace BatteryMonitor
             DataFrame df;
             if (StartCheckbox.IsChecked.Value)
             {
-                ((BarItem)StartCheckbox).Content = (string)Application.Current.Resources["ScheduleForm_Start"];
+                StartCheckbox.Content = (string)Application.Current.Resources["ScheduleForm_Start"];
                 strErr = string.Empty;
                 // Both errors can apply at once, and their messages are joined with no separator.
                 if (StartTime >= EndTime) strErr = (string)Application.Current.Resources["ScheduleForm_MomentError"];//持数时间的起始时刻应早于终止时刻
@@ -101,7 +101,7 @@ namespace BatteryMonitor
             }
             else
             {
-                ((BarItem)StartCheckbox).Content = (string)Application.Current.Resources["ScheduleForm_Stop"];
+                StartCheckbox.Content = (string)Application.Current.Resources["ScheduleForm_Stop"];
                 df = ReqStopScheduleRecordFrame();
                 requestSendEvent(this, new RequestSendEventArgs(df));
                 openPromptDialogEvent(df.Comment);
